@@ -10,8 +10,15 @@ namespace UnityEngine
 
     public class Object
     {
-        public string name;
+        string ownName;
         public HideFlags hideFlags;
+
+        /// <summary>A component goes by its GameObject's name.</summary>
+        public string name
+        {
+            get { return this is Component component ? component.gameObject.ownName : ownName; }
+            set { if (this is Component component) component.gameObject.ownName = value; else ownName = value; }
+        }
 
         /// <summary>Clones a GameObject with its components and children, or a component's GameObject.</summary>
         public static Object Instantiate(Object original)
