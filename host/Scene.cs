@@ -253,7 +253,6 @@ public class Scene
         reset.m_FX = FX;
         reset.m_FingerTracker = Tracker;
         dfLabel failure = Control<dfLabel>("Failure Text", game, 0);
-        failure.Text = "TOO  SLOW";
         reset.m_TextAnimateIn = failure.gameObject.AddComponent<dfTweenVector3>();
         reset.m_TextAnimateIn.EndValue = 1;
         reset.m_TextAnimateOut = failure.gameObject.AddComponent<dfTweenVector3>();

@@ -13,6 +13,7 @@ public class BMF_Reset : MonoBehaviour {
 
     public void ClearLevel()
     {
+        StartCoroutine(FailureEffect());
     }
 
     IEnumerator FailureEffect()

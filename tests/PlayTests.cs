@@ -39,8 +39,9 @@ public class PlayTests : SceneTest
         Scene.Wait(2.1f);
         Assert.Equal(0, Scene.Tracker.Score);
         Assert.Contains("Playing Too Slow", Output.ToString());
-        Assert.True(Scene.FX.MuteEffects);
         Assert.True(Scene.FX.DeathParticles.Particles[0].isPlaying);
+        Assert.True(Scene.Audio.TearDownFX.isPlaying);
+        Assert.False(Scene.Tracker.enabled);
         Assert.Equal(score, ICN_ProtoAnalyticsBase.Instance.Sessions.Last().Score);
         Assert.Equal(sessions + 1, ICN_ProtoAnalyticsBase.Instance.Sessions.Count);
         Tap(1, 2);
