@@ -39,7 +39,7 @@ public class DataTests : SceneTest
     }
 
     [Fact]
-    public void ServerDataIsThePagesText()
+    public async Task ServerDataIsThePagesText()
     {
         var listener = new HttpListener();
         int port = new Random().Next(20000, 60000);
@@ -53,7 +53,7 @@ public class DataTests : SceneTest
             context.Response.Close();
         });
         Assert.Equal("<scores>42</scores>", GTGetServerData.LoadData("http://127.0.0.1:" + port + "/scores"));
-        serve.Wait();
+        await serve;
         listener.Stop();
     }
 }

@@ -113,9 +113,14 @@ public class PlayTests : SceneTest
         Assert.True(Scene.Tracker.Score > 0);
 
         Drum(50000);
+        ReverseOffTheCycle();
+        Assert.Equal(0, Scene.Tracker.Score);
+    }
+
+    void ReverseOffTheCycle()
+    {
         Tap(2, 1);
         Scene.Wait(Scene.FrameTime);
-        Assert.Equal(0, Scene.Tracker.Score);
     }
 
     [Fact]
@@ -128,11 +133,9 @@ public class PlayTests : SceneTest
             Scene.Wait(4.9f);
         }
         Drum(50000);
-        Tap(2, 1);
-        Scene.Wait(Scene.FrameTime);
+        ReverseOffTheCycle();
         Assert.True(Scene.Tracker.Score > 50000);
-        Tap(4, 1);
-        Scene.Wait(Scene.FrameTime);
+        ReverseOffTheCycle();
         Assert.Equal(0, Scene.Tracker.Score);
     }
 

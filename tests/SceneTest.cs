@@ -51,10 +51,10 @@ public abstract class SceneTest : IDisposable
         foreach (int finger in fingers) Scene.Key(Fingers[finger - 1]);
     }
 
-    /// <summary>Drums four fingers in rhythm, one a frame, until the score passes the target.</summary>
+    /// <summary>Drums four fingers in rhythm, one a frame, until the score passes the target, ending on finger 1.</summary>
     protected void Drum(int target)
     {
-        for (int i = 0; Scene.Tracker.Score <= target && i < 2000; i++) Scene.Key(Fingers[i % 4]);
+        for (int i = 0; (Scene.Tracker.Score <= target || i % 4 != 1) && i < 2000; i++) Scene.Key(Fingers[i % 4]);
     }
 
     protected bool Lit(int finger)

@@ -2,7 +2,7 @@
 // source moves its position through them as the frames pass.
 namespace UnityEngine
 {
-    public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
+    public enum AudioVelocityUpdateMode { Fixed }
 
     public class AudioClip : Object
     {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None, HideAndDontSave }
+    public enum HideFlags { HideAndDontSave }
 
     public class Object
     {

@@ -22,9 +22,9 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
 
-    public enum KeyCode { None, LeftArrow, DownArrow, RightArrow, Keypad0 }
+    public enum KeyCode { LeftArrow, DownArrow, RightArrow, Keypad0 }
 
     public struct Touch
     {

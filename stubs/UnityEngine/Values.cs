@@ -60,14 +60,6 @@ namespace UnityEngine
     public struct Rect
     {
         public float xMin, yMin, xMax, yMax;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            xMin = x;
-            yMin = y;
-            xMax = x + width;
-            yMax = y + height;
-        }
     }
 
     public struct Color
