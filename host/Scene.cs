@@ -99,22 +99,23 @@ public class Scene
         Audio.Autoplay = true;
         ButtonHandlers.AudioMan = Audio;
 
-        BuildEffects(camera);
-        BuildScreens();
-
-        Slider = Make<ICN_DebugScoreSlider>("ScoreSlider", null, typeof(dfControl));
-        Slider.FingerTrack = Tracker;
-    }
-
-    void BuildEffects(Camera camera)
-    {
         FX = Make<FX_Controller>("FX", null);
         FX.Audio = Audio;
         FX.TutStage = FX_Controller.TutorialStages.COMPLETE;
         FX.DeathParticles = Make<ICN_DeathParticleController>("Death Particles", FX.transform, typeof(ParticleSystem));
         FX.DeathParticles.Particles = new[] { FX.DeathParticles.GetComponent<ParticleSystem>() };
 
-        Transform background = Make("Background", null).transform;
+        BuildScreens();
+        BuildEffects(camera, Game.transform);
+
+        Slider = Make<ICN_DebugScoreSlider>("ScoreSlider", null, typeof(dfControl));
+        Slider.FingerTrack = Tracker;
+    }
+
+    /// <summary>The background and foreground effects, drawn in the game's view.</summary>
+    void BuildEffects(Camera camera, Transform game)
+    {
+        Transform background = Make("Background", game).transform;
         var stars = Make<ICN_BgFX_FallingStars>("Falling Stars", background);
         stars.ScoreThreshold = 0;
         stars.LinePrimitive = Make<ICN_FallingStar>("Star", stars.transform, typeof(SpriteRenderer));
@@ -140,7 +141,7 @@ public class Scene
         mountains.Lightning.LightningSprite = Control<dfTextureSprite>("Lightning Sprite", mountains.Lightning.transform, 0);
         mountains.ScoreThreshold = 100000;
 
-        Transform foreground = Make("Foreground", null).transform;
+        Transform foreground = Make("Foreground", game).transform;
         var diagonals = Make<ICN_FgFX_Diagonals>("Diagonals", foreground);
         diagonals.LtRPrimitive = Make("Line LtR", diagonals.transform, typeof(SpriteRenderer));
         diagonals.RtLPrimitive = Make("Line RtL", diagonals.transform, typeof(SpriteRenderer));
