@@ -141,7 +141,7 @@ namespace UnityEngine
 
             foreach (Coroutine coroutine in coroutines.ToArray())
             {
-                if (coroutine.done || !coroutines.Contains(coroutine) || frame < coroutine.readyFrame || Time.time < coroutine.resumeAt) continue;
+                if (!coroutines.Contains(coroutine) || frame < coroutine.readyFrame || Time.time < coroutine.resumeAt) continue;
                 if (coroutine.waitingOn != null && !coroutine.waitingOn.done) continue;
                 Step(coroutine);
             }
