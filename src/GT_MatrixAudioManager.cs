@@ -74,9 +74,9 @@ public class GT_MatrixAudioManager : MonoBehaviour {
     }
 
     foreach (AudioClip level in Levels) {
-      if (level.length < LayerDuration * LayerCount) {
+      if (level.samples < LayerDuration * LayerCount) {
         Debug.LogWarning("Audio Clip is insufficient length - some samples may be cropped");
-      } else if (level.length > LayerDuration * LayerCount) {
+      } else if (level.samples > LayerDuration * LayerCount) {
         Debug.LogWarning("Audio Clip is longer than necessary - some audio data will be unused");
       }
     }
