@@ -112,7 +112,10 @@ public class Scene
         Slider.FingerTrack = Tracker;
     }
 
-    /// <summary>The background and foreground effects, drawn in the game's view.</summary>
+    /// <summary>
+    /// The background and foreground effects, drawn in the game's view. The templates that effects
+    /// copy stay active at the scene's root, out of view, as the engine's prefabs are.
+    /// </summary>
     void BuildEffects(Camera camera, Transform game)
     {
         Transform background = Make("Background", game).transform;
@@ -124,8 +127,7 @@ public class Scene
         var rising = Make<ICN_BgFX_GenericRisingObjects>("Rising Objects", background);
         rising.ScoreThreshold = 20000;
         rising.Rotate = true;
-        rising.ShapePrimitive = Make("Shape", rising.transform, typeof(SpriteRenderer));
-        rising.ShapePrimitive.SetActive(false);
+        rising.ShapePrimitive = Make("Shape", null, typeof(SpriteRenderer));
 
         var grid = Make<ICN_BgFX_Grid>("Grid", background, typeof(dfTextureSprite));
         grid.GetComponent<dfTextureSprite>().Opacity = 0;
@@ -143,10 +145,8 @@ public class Scene
 
         Transform foreground = Make("Foreground", game).transform;
         var diagonals = Make<ICN_FgFX_Diagonals>("Diagonals", foreground);
-        diagonals.LtRPrimitive = Make("Line LtR", diagonals.transform, typeof(SpriteRenderer));
-        diagonals.RtLPrimitive = Make("Line RtL", diagonals.transform, typeof(SpriteRenderer));
-        diagonals.LtRPrimitive.SetActive(false);
-        diagonals.RtLPrimitive.SetActive(false);
+        diagonals.LtRPrimitive = Make("Line LtR", null, typeof(SpriteRenderer));
+        diagonals.RtLPrimitive = Make("Line RtL", null, typeof(SpriteRenderer));
         diagonals.Lines = new List<GameObject>();
         diagonals.ScoreThreshold = 0;
 
@@ -156,7 +156,7 @@ public class Scene
         lasers.Lasers = new ICN_LaserController[5];
         for (int i = 0; i < 5; i++)
         {
-            lasers.Lasers[i] = Make<ICN_LaserController>("Laser" + i, lasers.LaserPlane.transform);
+            lasers.Lasers[i] = Make<ICN_LaserController>("Laser" + i, lasers.LaserPlane.transform, typeof(SpriteRenderer));
             lasers.Lasers[i].BaseAngle = -60 + 30 * i;
             lasers.Lasers[i].gameObject.SetActive(false);
         }
@@ -170,9 +170,8 @@ public class Scene
         bars.ScoreThreshold = 75000;
 
         var prisms = Make<ICN_FgFX_Prisms>("Prisms", foreground, typeof(MeshRenderer));
-        prisms.basePrism = Make<SpriteRenderer>("Prism Sprite", prisms.transform, typeof(ARY_BackgroundCycler), typeof(dfTextureSprite));
+        prisms.basePrism = Make<SpriteRenderer>("Prism Sprite", null, typeof(ARY_BackgroundCycler), typeof(dfTextureSprite));
         prisms.basePrism.transform.localScale = new Vector3(0.35f, 0.35f, 0.35f);
-        prisms.basePrism.gameObject.SetActive(false);
         prisms.basePrismMesh = prisms.GetComponent<MeshRenderer>();
         prisms.UICamera = camera;
         prisms.VaryColour = true;
@@ -322,16 +321,29 @@ public class Scene
         Slider.OnValueChanged(Slider.GetComponent<dfControl>(), value);
     }
 
-    /// <summary>The open screen, every seen control under it, and the colour.</summary>
+    /// <summary>
+    /// The open screen, every seen control under it, how many of each sprite are in view there,
+    /// the colour and the music.
+    /// </summary>
     public string Show()
     {
         var text = new StringBuilder("Screen: " + ScreenManager.Current.name + "\n");
-        Describe(ScreenManager.Current.transform, text);
+        var sprites = new List<string>();
+        Describe(ScreenManager.Current.transform, text, sprites);
+        foreach (var sprite in sprites.GroupBy(name => name)) text.Append("  " + sprite.Key + " x " + sprite.Count() + "\n");
         text.Append("Colour: hue " + FX.Hue.ToString("0.000") + ", saturation " + FX.Saturation.ToString("0.000") + "\n");
-        return text.ToString();
+        text.Append("Music: " + (Audio.Playing ? "playing" : "stopped") + ", stage " + Audio.Timestep + ", section " + Audio.trackInStep);
+        int track = 1;
+        foreach (Transform source in Audio.transform)
+        {
+            var filter = source.GetComponent<AudioLowPassFilter>();
+            text.Append("; track " + track++ + (source.GetComponent<AudioSource>().isPlaying ? " on" : " off"));
+            text.Append(filter.enabled ? ", cutoff " + filter.cutoffFrequency.ToString("0") + " Hz" : ", no filter");
+        }
+        return text.Append("\n").ToString();
     }
 
-    static void Describe(Transform parent, StringBuilder text)
+    static void Describe(Transform parent, StringBuilder text, List<string> sprites)
     {
         foreach (Transform child in parent)
         {
@@ -343,7 +355,9 @@ public class Scene
                 if (control is dfButton button) text.Append(" [" + button.BackgroundSprite + "]");
                 text.Append(" opacity " + control.Opacity.ToString("0.00") + "\n");
             }
-            if (child.gameObject.activeInHierarchy) Describe(child, text);
+            else if (control == null && child.gameObject.activeInHierarchy && child.GetComponent<SpriteRenderer>() != null)
+                sprites.Add(child.name);
+            if (child.gameObject.activeInHierarchy) Describe(child, text, sprites);
         }
     }
 }

@@ -45,6 +45,7 @@ public class EffectsTests : SceneTest
         Assert.False(lasers.Lasers[0].gameObject.activeSelf);
         Scene.Wait(3f);
         Assert.True(lasers.Lasers[0].gameObject.activeSelf);
+        Assert.Contains("Laser0 x 1", Scene.Show());
 
         Scene.Wait(7.2f);
         Assert.Equal(0f, grid.GridSprite.Opacity);
@@ -60,6 +61,21 @@ public class EffectsTests : SceneTest
         Scene.Wait(Scene.FrameTime);
         Assert.NotEqual(before, Scene.Fractal.Tex.GetPixels32());
         Assert.Same(Scene.Fractal.Tex, Scene.Fractal.texturePlane.Texture);
+
+        // The copies that each effect makes are active where it puts them, so show lists them.
+        foreach (string[] run in new[] {
+            new[] { "Falling Stars", "Diagonals", @"Star\(Clone\) x \d+", @"Line (LtR|RtL)\(Clone\) x \d" },
+            new[] { "Rising Objects", "Prisms", @"Shape\(Clone\) x 1", @"Prism Sprite\(Clone\) opacity" } })
+        {
+            StartGame(maxScore: 10000000);
+            Scene.Wait(Scene.FrameTime);
+            foreach (ICN_EffectFile effect in Scene.FX.BackgroundEffects.Concat(Scene.FX.ForegroundEffects))
+                effect.ScoreThreshold = run.Contains(effect.name) ? 0 : 10000000;
+            Scene.Tracker.Score = 100;
+            Scene.Wait(5.1f);
+            Assert.Matches(run[2], Scene.Show());
+            Assert.Matches(run[3], Scene.Show());
+        }
     }
 
     [Fact]
