@@ -252,6 +252,7 @@ public class FingerTracker : MonoBehaviour {
 			if(m_allowedMistakes <= 0)
 				m_FX.ShowTooSlow(false);
 			AddScoreTap();
+			m_lastTap = Time.time;
 		}
 		else if(Time.time - m_lastTap > 2f && m_AnyTouchesSinceLastReset)
 		{

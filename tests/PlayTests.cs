@@ -137,6 +137,12 @@ public class PlayTests : SceneTest
         Assert.True(Scene.Tracker.Score > 50000);
         ReverseOffTheCycle();
         Assert.Equal(0, Scene.Tracker.Score);
+
+        // A late tap costs one chance, not one a frame.
+        Scene.Wait(2.7f);
+        Drum(50000);
+        Scene.Wait(Scene.Tracker.CurrentMaxTapTime + 0.1f);
+        Assert.True(Scene.Tracker.Score > 50000);
     }
 
     [Fact]
