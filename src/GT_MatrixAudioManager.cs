@@ -100,7 +100,7 @@ public class GT_MatrixAudioManager : MonoBehaviour {
       AudioSources.Add(go.GetComponent<AudioSource>());
     }
 
-    LayerPlaying = new bool[LayerCount];
+    LayerPlaying = new bool[Levels.Length];
 
     isValid = true;
     if (Autoplay) {

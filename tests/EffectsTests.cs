@@ -103,5 +103,13 @@ public class EffectsTests : SceneTest
         Scene.Wait(0.5f);
         Assert.True(Scene.Audio.Playing);
         Assert.Equal(0, Scene.Audio.Timestep);
+
+        // More clips than sections in a clip: each clip's track still plays.
+        Engine.Reset();
+        Scene = new Scene();
+        Scene.Audio.LayerCount = 2;
+        Scene.Audio.LayerDuration = 32000;
+        Scene.Wait(Scene.FrameTime);
+        Assert.DoesNotContain("Exception", Output.ToString());
     }
 }
