@@ -67,7 +67,9 @@ public class ICN_BgFX_GenericRisingObjects : ICN_EffectFile {
     if (sprite != null) {
       while (sprite.Position.y < sprite.Height) {
         if (Rotate) sprite.transform.eulerAngles += new Vector3(0, 0, angularSpeed * Time.deltaTime * 60);
-        sprite.Position += new Vector3(0, speed * Time.deltaTime, 0);
+        // Speed is in the world units below, so the sprite crosses its panel's height in the time
+        // that a shape takes to rise from -1.6 to .55.
+        sprite.Position += new Vector3(0, speed * GetComponent<dfPanel>().Height / 2.15f * Time.deltaTime, 0);
         yield return new WaitForEndOfFrame();
       }
     } else {

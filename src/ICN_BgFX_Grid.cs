@@ -55,6 +55,8 @@ public class ICN_BgFX_Grid : ICN_EffectFile {
   }
 
   public override void KillFX() {
+    // Stops a fade that is still running, so it cannot end after this one.
+    StopAllCoroutines();
     StartCoroutine(Fade(.5f));
     // isStarted is cleared, so rotation stops at once while the fade still runs.
     isStarted = false;

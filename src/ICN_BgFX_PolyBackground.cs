@@ -58,6 +58,8 @@ public class ICN_BgFX_PolyBackground : ICN_EffectFile {
 
   public override void KillFX() {
     isStarted = false;
+    // Stops a fade that is still running, so it cannot end after this one.
+    StopAllCoroutines();
     StartCoroutine(Fade(.5f));
   }
 }

@@ -76,6 +76,30 @@ public class EffectsTests : SceneTest
             Assert.Matches(run[2], Scene.Show());
             Assert.Matches(run[3], Scene.Show());
         }
+
+        // A shape that is a GUI sprite rises through its panel in pixels.
+        StartGame(maxScore: 10000000);
+        var rising = Scene.FX.BackgroundEffects.OfType<ICN_BgFX_GenericRisingObjects>().Single();
+        rising.gameObject.AddComponent<dfPanel>().Height = 300;
+        rising.ShapePrimitive.AddComponent<dfTextureSprite>().Size = new Vector2(20, 20);
+        foreach (ICN_EffectFile effect in Scene.FX.BackgroundEffects)
+            effect.ScoreThreshold = effect == rising ? 0 : 10000000;
+        Scene.Tracker.Score = 100;
+        Scene.Wait(6f);
+        dfTextureSprite shape = rising.transform.Cast<Transform>().Single().GetComponent<dfTextureSprite>();
+        Assert.True(shape.Position.y > -300 + shape.Height + 10);
+
+        // A fade-in still running when the run dies does not bring the effect back.
+        foreach (string[] faded in new[] { new[] { "Grid", "Grid" }, new[] { "Poly Background", "Poly Texture" } })
+        {
+            StartGame(maxScore: 10000000);
+            foreach (ICN_EffectFile effect in Scene.FX.BackgroundEffects)
+                effect.ScoreThreshold = effect.name == faded[0] ? 40000 : 10000000;
+            Drum(50000);
+            Tap(2, 1);
+            Scene.Wait(2.5f);
+            Assert.Contains("  " + faded[1] + " opacity 0.00", Scene.Show());
+        }
     }
 
     [Fact]

@@ -152,6 +152,11 @@ namespace UnityEngine
         {
             Engine.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
         }
+
+        public void StopAllCoroutines()
+        {
+            Engine.coroutines.RemoveAll(c => c.owner == this);
+        }
     }
 
     public class Transform : Component, IEnumerable
