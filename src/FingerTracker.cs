@@ -694,9 +694,7 @@ public class FingerTracker : MonoBehaviour {
 			rateOfTaps /= Analytics.Duration;
 			rateOfTaps *= 60;
 			Analytics.RateOfTaps = rateOfTaps;
-			// With no completed cycle, m_FingerCount is zero here, so this float division gives
-			// infinity or NaN.
-			Analytics.NormalisedRateOfTaps = rateOfTaps / m_FingerCount;
+			Analytics.NormalisedRateOfTaps = rateOfTaps / (m_FingerCount>0?m_FingerCount:1);
 			ICN_ProtoAnalyticsBase.Instance.AddSession(Analytics);
 			
 			DeathAnim.Play(true);
@@ -718,7 +716,7 @@ public class FingerTracker : MonoBehaviour {
 			rateOfTaps /= Analytics.Duration;
 			rateOfTaps *= 60;
 			Analytics.RateOfTaps = rateOfTaps;
-			Analytics.NormalisedRateOfTaps = rateOfTaps / m_FingerCount;
+			Analytics.NormalisedRateOfTaps = rateOfTaps / (m_FingerCount>0?m_FingerCount:1);
 			GT_AnalyticsService.TrackAnalyticsEvent("Gameplay", "SessionLength", string.Empty, Mathf.RoundToInt(Analytics.Duration));
 			
 			GT_AnalyticsService.TrackAnalyticsEvent("Gameplay", "SessionScore", string.Empty, Mathf.RoundToInt(Analytics.Score));

@@ -29,8 +29,7 @@ public class ICN_BgFX_FallingStars : ICN_EffectFile {
 
   public override void StartFX(float intensity) {
     foreach (ICN_FallingStar line in Lines) {
-      // The speed argument has no effect, since Trigger ignores it; only the delay of 0 to 8
-      // seconds varies.
+      // Higher intensity falls faster; the delay of 0 to 8 seconds varies at random.
       line.Trigger(-.3f - .6f * intensity, Random.Range(0f, 8f));
     }
   }

@@ -84,8 +84,8 @@ public class ICN_BgFX_GenericRisingObjects : ICN_EffectFile {
   }
 
   void Update() {
-    // Spawns once per spawnFrequency seconds; spawnDelay set in StartFX is not used here.
-    if (isStarted && Time.time - lastSpawn > spawnFrequency) {
+    // Spawns once per spawnDelay seconds, which StartFX sets from the intensity.
+    if (isStarted && Time.time - lastSpawn > spawnDelay) {
       StartCoroutine(SpawnBlock());
       lastSpawn = Time.time;
     }

@@ -42,6 +42,7 @@ public class ICN_BgFX_PolyMountains : ICN_EffectFile {
 
   public override void StartFX(float intensity) {
     isStarted = true;
+    Intensity = intensity;
     Lightning.StartFX(intensity);
   }
 

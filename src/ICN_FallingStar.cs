@@ -11,6 +11,7 @@ public class ICN_FallingStar : MonoBehaviour {
   public bool Live;
   public bool Falling;
   float TriggerTime;
+  float Speed;
 
 	// Use this for initialization
 	void Start () {
@@ -29,7 +30,7 @@ public class ICN_FallingStar : MonoBehaviour {
     }
 
     if(Falling) {
-      transform.position += transform.up * -.6f * Time.deltaTime;
+      transform.position += transform.up * Speed * Time.deltaTime;
 
       // Compared with the local y while the move uses world space, so the fall depth depends on
       // the parent's position.
@@ -44,6 +45,7 @@ public class ICN_FallingStar : MonoBehaviour {
 
   public void Trigger(float speed, float triggerTime = 0) {
     TriggerTime = Time.time + triggerTime;
+    Speed = speed;
     Live = true;
     gameObject.SetActive(true);
   }

@@ -17,7 +17,9 @@ public class ICN_FgFX_LightBars : ICN_EffectFile
 
     public override void StartFX(float intensity)
     {
-        // Cleared here so a restart after StopFX or KillFX runs the image sequence again.
+        // An earlier sequence is stopped and the flag cleared, so a restart after StopFX or KillFX
+        // runs the image sequence again, alone.
+        this.StopAllCoroutines();
         this.stop = false;
         this.Intensity = intensity;
         this.StartCoroutine(this.LightFX());

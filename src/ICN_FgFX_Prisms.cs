@@ -84,6 +84,7 @@ public class ICN_FgFX_Prisms : ICN_EffectFile
                 {
                     UnityEngine.Object.Destroy(sprites[i]);
                     sprites.RemoveAt(i);
+                    i--;
                 }
                 // t runs from 0 at base scale to 1 at maxWidth and slightly above 1 before
                 // removal.
