@@ -128,7 +128,7 @@ public class EffectsTests : SceneTest
         Assert.True(Scene.Audio.Playing);
         Assert.Equal(0, Scene.Audio.Timestep);
 
-        // More clips than sections in a clip: each clip's track still plays.
+        // More clips than sections in a clip start without an error.
         Engine.Reset();
         Scene = new Scene();
         Scene.Audio.LayerCount = 2;
