@@ -225,7 +225,7 @@ public class FX_Controller : MonoBehaviour
     {
 		
 		// Hue cycles once every 500000 points, e.g. 750000 gives 0.5.
-		if(Score > 0) Hue = ((float)(Score % (500000))) / 500000f;
+		if(Score > 0) Hue = (Score % 500000) / 500000f;
 
         if (Score > 15000 && TutStage == TutorialStages.SHOW_RHYTHM_PROMPT)
         {

@@ -690,7 +690,7 @@ public class FingerTracker : MonoBehaviour {
 			GT_AnalyticsService.TrackAnalyticsEvent("Gameplay", "SessionLength", string.Empty, Mathf.RoundToInt(Analytics.Duration));
 			
 			GT_AnalyticsService.TrackAnalyticsEvent("Gameplay", "SessionScore", string.Empty, Mathf.RoundToInt(Analytics.Score));
-			float rateOfTaps = (float)m_combo;
+			float rateOfTaps = m_combo;
 			rateOfTaps /= Analytics.Duration;
 			rateOfTaps *= 60;
 			Analytics.RateOfTaps = rateOfTaps;
@@ -712,7 +712,7 @@ public class FingerTracker : MonoBehaviour {
 			}
 			Analytics.FingerCount = m_FingerCount;
 			Analytics.Duration = Time.time - startTime;
-			float rateOfTaps = (float)m_combo;
+			float rateOfTaps = m_combo;
 			rateOfTaps /= Analytics.Duration;
 			rateOfTaps *= 60;
 			Analytics.RateOfTaps = rateOfTaps;

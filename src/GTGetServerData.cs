@@ -19,7 +19,7 @@ public class GTGetServerData{
 
 		while(l_www.isDone  == false);
 
-		return (string)l_www.text;
+		return l_www.text;
 	}
 	
 }

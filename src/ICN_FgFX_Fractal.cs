@@ -64,7 +64,7 @@ public class ICN_FgFX_Fractal : MonoBehaviour {
         byte alpha = (byte)Mathf.Clamp(255 - (Mathf.RoundToInt((512 - x + shift) * s) & Mathf.RoundToInt((400 - y + shift) * s)), 0, 255);
 
 
-        Pixels[y * Tex.width + x] = new Color32((byte)((float)alpha/2f), (byte)0, (byte)255, alpha);
+        Pixels[y * Tex.width + x] = new Color32((byte)(alpha/2f), 0, 255, alpha);
       }
     }
 
