@@ -19,8 +19,7 @@ public class ICN_BgFX_Grid : ICN_EffectFile {
 
   IEnumerator Fade(float duration, float target = 0) {
     float curOpacity = GridSprite.Opacity;
-    float targetOpacity = target;
-    float opacityOffset = targetOpacity - curOpacity;
+    float opacityOffset = target - curOpacity;
 
     float startTime = Time.time;
 
@@ -33,7 +32,7 @@ public class ICN_BgFX_Grid : ICN_EffectFile {
       GridSprite.Opacity = curOpacity + opacityOffset * t;
     }
 
-    GridSprite.Opacity = targetOpacity;
+    GridSprite.Opacity = target;
   }
 
   public override void StopFX() {

@@ -27,8 +27,7 @@ public class ICN_BgFX_PolyBackground : ICN_EffectFile {
 
   IEnumerator Fade(float duration, float target = 0) {
     float curOpacity = BackgroundTexture.Opacity;
-    float targetOpacity = target;
-    float opacityOffset = targetOpacity - curOpacity;
+    float opacityOffset = target - curOpacity;
 
     float startTime = Time.time;
 
@@ -39,7 +38,7 @@ public class ICN_BgFX_PolyBackground : ICN_EffectFile {
       BackgroundTexture.Opacity = curOpacity + opacityOffset * t;
     }
 
-    BackgroundTexture.Opacity = targetOpacity;
+    BackgroundTexture.Opacity = target;
   }
 
   public override void StartFX(float intensity) {

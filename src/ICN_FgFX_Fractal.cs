@@ -53,15 +53,13 @@ public class ICN_FgFX_Fractal : MonoBehaviour {
     scale += .35f * Time.deltaTime;
     shift += 20 * Time.deltaTime;
 
-    float s = scale;
-
     Pixels = Tex.GetPixels32();
 
     for (int y = 0; y < 256; y++) {
       for (int x = 0; x < 512; x++) {
         // Where the AND is 0 the alpha is 255; larger AND values become more transparent and clamp
         // at 0.
-        byte alpha = (byte)Mathf.Clamp(255 - (Mathf.RoundToInt((512 - x + shift) * s) & Mathf.RoundToInt((400 - y + shift) * s)), 0, 255);
+        byte alpha = (byte)Mathf.Clamp(255 - (Mathf.RoundToInt((512 - x + shift) * scale) & Mathf.RoundToInt((400 - y + shift) * scale)), 0, 255);
 
 
         Pixels[y * Tex.width + x] = new Color32((byte)(alpha/2f), 0, 255, alpha);

@@ -45,8 +45,7 @@ public class ICN_FgFX_Lasers : ICN_EffectFile
     private IEnumerator ScaleLaserPlane(float target, float duration)
     {
         float curScale = this.LaserPlane.transform.localScale.x;
-        float tarScale = target;
-        float scaleOffset = tarScale - curScale;
+        float scaleOffset = target - curScale;
         float startTime = Time.time;
 
         while (startTime + duration > Time.time)
@@ -59,7 +58,7 @@ public class ICN_FgFX_Lasers : ICN_EffectFile
 
             this.LaserPlane.transform.localScale = new Vector3(curScale + scaleOffset * t, curScale + scaleOffset * t, curScale + scaleOffset * t);
         }
-        this.LaserPlane.transform.localScale = new Vector3(tarScale, tarScale, tarScale);
+        this.LaserPlane.transform.localScale = new Vector3(target, target, target);
     }
 
     private IEnumerator ShutdownLasers()

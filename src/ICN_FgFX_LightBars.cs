@@ -23,10 +23,9 @@ public class ICN_FgFX_LightBars : ICN_EffectFile
         this.stop = false;
         this.Intensity = intensity;
         this.StartCoroutine(this.LightFX());
-        ParticleSystem[] systemArray = this.particleFX;
-        for (int i = 0; i < systemArray.Length; i++)
+        for (int i = 0; i < this.particleFX.Length; i++)
         {
-            systemArray[i].Play();
+            this.particleFX[i].Play();
         }
     }
 
@@ -35,20 +34,18 @@ public class ICN_FgFX_LightBars : ICN_EffectFile
         // Only sets the flag; the running sequence checks it between images, then fades everything
         // out over about four more seconds.
         this.stop = true;
-        ParticleSystem[] systemArray = this.particleFX;
-        for (int i = 0; i < systemArray.Length; i++)
+        for (int i = 0; i < this.particleFX.Length; i++)
         {
-            systemArray[i].Stop();
+            this.particleFX[i].Stop();
         }
     }
 
     public override void StopFX()
     {
         this.stop = true;
-        ParticleSystem[] systemArray = this.particleFX;
-        for (int i = 0; i < systemArray.Length; i++)
+        for (int i = 0; i < this.particleFX.Length; i++)
         {
-            systemArray[i].Stop();
+            this.particleFX[i].Stop();
         }
     }
 
