@@ -142,14 +142,14 @@ public class GT_MatrixAudioManager : MonoBehaviour {
     {
       AudioSources[0].GetOutputData(spectrum, 0);
 
-      for (int x = 0; x < 48; x++) {
+      for (int x = 0; x < spectrum.Length; x++) {
         // Adding 10 to the log lifts typical small samples above zero; a zero sample gives
         // negative infinity, which the check below turns into 0.
         float log = Mathf.Log(spectrum[x]) + 10;
         max += log;
       }
 
-      max /= (float)48;
+      max /= spectrum.Length;
     }
     if (float.IsNaN(max)) max = 0;
     else if (float.IsInfinity(max)) max = 0;

@@ -55,8 +55,8 @@ public class ICN_FgFX_Fractal : MonoBehaviour {
 
     Pixels = Tex.GetPixels32();
 
-    for (int y = 0; y < 256; y++) {
-      for (int x = 0; x < 512; x++) {
+    for (int y = 0; y < Tex.height; y++) {
+      for (int x = 0; x < Tex.width; x++) {
         // Where the AND is 0 the alpha is 255; larger AND values become more transparent and clamp
         // at 0.
         byte alpha = (byte)Mathf.Clamp(255 - (Mathf.RoundToInt((512 - x + shift) * scale) & Mathf.RoundToInt((400 - y + shift) * scale)), 0, 255);
