@@ -41,7 +41,7 @@ public class FingerTracker : MonoBehaviour {
 
 	public dfLabel BPMCounter;
 	
-	float lastTapTime;
+	float firstTapTime;
 	
 	public bool m_tutorialMode;
 
@@ -199,7 +199,7 @@ public class FingerTracker : MonoBehaviour {
 			// The first input after a reset starts the clock that the BPM readout measures from.
 			if(!m_AnyTouchesSinceLastReset)
 			{
-				lastTapTime = Time.time;
+				firstTapTime = Time.time;
 			}
 			m_AnyTouchesSinceLastReset = true;
 			HandleTap(new Vector2(50,50));
@@ -208,7 +208,7 @@ public class FingerTracker : MonoBehaviour {
 		{
 			if(!m_AnyTouchesSinceLastReset)
 			{
-				lastTapTime = Time.time;
+				firstTapTime = Time.time;
 			}
 			m_AnyTouchesSinceLastReset = true;
 			HandleTap(new Vector2(150,50));
@@ -217,7 +217,7 @@ public class FingerTracker : MonoBehaviour {
 		{
 			if(!m_AnyTouchesSinceLastReset)
 			{
-				lastTapTime = Time.time;
+				firstTapTime = Time.time;
 			}
 			m_AnyTouchesSinceLastReset = true;
 			HandleTap(new Vector2(250,50));
@@ -226,7 +226,7 @@ public class FingerTracker : MonoBehaviour {
 		{
 			if(!m_AnyTouchesSinceLastReset)
 			{
-				lastTapTime = Time.time;
+				firstTapTime = Time.time;
 			}
 			m_AnyTouchesSinceLastReset = true;
 			HandleTap(new Vector2(350,50));
@@ -235,7 +235,7 @@ public class FingerTracker : MonoBehaviour {
 		foreach (Touch touch in touches) {
 			if(!m_AnyTouchesSinceLastReset)
 			{
-				lastTapTime = Time.time;
+				firstTapTime = Time.time;
 			}
 			m_AnyTouchesSinceLastReset = true;
 			if (touch.phase == TouchPhase.Began) {
@@ -509,16 +509,16 @@ public class FingerTracker : MonoBehaviour {
 
 	public void AddScoreCycleComplete()
 	{
-		if(lastTapTime > 0)
+		if(firstTapTime > 0)
 		{
 			// Each completed cycle stores its finger count; the readout then treats the number of
 			// stored cycles per elapsed minute as BPM.
 			BPM.Add(m_FingerCount);
 		}
 		float thisBPM = BPM.Count;
-		// While lastTapTime is zero, this divides by the full game time, so the readout is not
+		// While firstTapTime is zero, this divides by the full game time, so the readout is not
 		// per-run.
-		thisBPM /= Time.time - lastTapTime;
+		thisBPM /= Time.time - firstTapTime;
 		thisBPM *= 60;
 		BPMCounter.Text = "BPM: " + thisBPM.ToString("000.000");
 		if(disableReset)
@@ -731,7 +731,7 @@ public class FingerTracker : MonoBehaviour {
 			BlockTilTime = Time.time + 2.7f;
 			Score = 0;
 		}
-		lastTapTime =0;
+		firstTapTime =0;
 		m_FingerCount = 0;
 		// Extra chances grow in steps with the runs since the last new best. For example, with
 		// frequency 3 and amount 1, 7 runs give 2 + 1 = 3 allowed mistakes.
