@@ -130,7 +130,7 @@ public class GT_MatrixAudioManager : MonoBehaviour {
 
     AudioUpdate();
 
-    float[] spectrum = new float[48];
+    float[] samples = new float[48];
     float max = 0;
 
     // Triangle wave with period 11 and peak 5, e.g. time 8 gives 11 - 8 = 3.
@@ -140,16 +140,16 @@ public class GT_MatrixAudioManager : MonoBehaviour {
 
     if(AudioSources[0].isPlaying)
     {
-      AudioSources[0].GetOutputData(spectrum, 0);
+      AudioSources[0].GetOutputData(samples, 0);
 
-      for (int x = 0; x < spectrum.Length; x++) {
+      for (int x = 0; x < samples.Length; x++) {
         // Adding 10 to the log lifts typical small samples above zero; a zero sample gives
         // negative infinity, which the check below turns into 0.
-        float log = Mathf.Log(spectrum[x]) + 10;
+        float log = Mathf.Log(samples[x]) + 10;
         max += log;
       }
 
-      max /= spectrum.Length;
+      max /= samples.Length;
     }
     if (float.IsNaN(max)) max = 0;
     else if (float.IsInfinity(max)) max = 0;
