@@ -436,13 +436,13 @@ public class FingerTracker : MonoBehaviour {
 				{
 					m_movingLeft = true;
 					FingerGuides[1].isSelected = true;
-					FingerGuides[3].isSelected = tutorialMode?false:true;
+					FingerGuides[3].isSelected = !tutorialMode;
 					AddScoreTap();
 				}
 				else
 				{
 					m_movingRight = true;
-					FingerGuides[0].isSelected = tutorialMode?false:true;
+					FingerGuides[0].isSelected = !tutorialMode;
 					FingerGuides[2].isSelected = true;
 					AddScoreTap();
 				}

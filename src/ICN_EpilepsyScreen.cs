@@ -41,7 +41,7 @@ public class ICN_EpilepsyScreen : GT_GenericScreen {
       yield return false;
     }
 
-    base.ScreenMan.OpenScreen("MainMenu");
+    ScreenMan.OpenScreen("MainMenu");
 
   }
 

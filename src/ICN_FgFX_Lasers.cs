@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class ICN_FgFX_Lasers : ICN_EffectFile
 {
-    public UnityEngine.GameObject LaserPlane;
+    public GameObject LaserPlane;
     public ICN_LaserController[] Lasers;
 
     public override void StartFX(float intensity)

@@ -102,7 +102,7 @@ public class ICN_FgFX_LightBars : ICN_EffectFile
         {
             // Updated only every 0.1s, so the crossfade moves in visible steps.
             target.Opacity = 1f - syncTarget.Opacity;
-            yield return new UnityEngine.WaitForSeconds(0.1f);
+            yield return new WaitForSeconds(0.1f);
         }
         target.Opacity = 1f - syncTarget.Opacity;
     }

@@ -5,37 +5,37 @@ using UnityEngine;
 
 public class ICN_FgFX_Prisms : ICN_EffectFile
 {
-    public UnityEngine.SpriteRenderer basePrism;
-    public UnityEngine.MeshRenderer basePrismMesh;
-    private UnityEngine.Coroutine Running;
+    public SpriteRenderer basePrism;
+    public MeshRenderer basePrismMesh;
+    private Coroutine Running;
     private bool spawningPrisms = false;
     private bool killPrisms = false;
     public bool VaryColour;
     public bool VaryOpacity;
     public bool OneAtATime;
-    public UnityEngine.Camera UICamera;
-    public UnityEngine.Vector3 SpawnPoint;
+    public Camera UICamera;
+    public Vector3 SpawnPoint;
 
     public float speed = 1.005f;
     public float spawnRate = 2.5f;
     public float baseWidth = 0.35f;
     public float widthVaries = 0.65f;
 
-    private UnityEngine.Vector3 position = new UnityEngine.Vector3(388, 168, 0f);
+    private Vector3 position = new Vector3(388, 168, 0f);
     public float YOffset = 0.3f;
 
     private void Start()
     {
         // Spawn point sits 1.72 units along the camera ray through the horizontal centre, at
         // YOffset of screen height.
-        SpawnPoint = UICamera.ScreenPointToRay(new UnityEngine.Vector3((Screen.width / 2), (Screen.height * YOffset))).GetPoint(1.72f);
+        SpawnPoint = UICamera.ScreenPointToRay(new Vector3((Screen.width / 2), (Screen.height * YOffset))).GetPoint(1.72f);
     }
 
     private void OnValidate()
     {
         // Recomputed when inspector values change so edits to YOffset take effect; needs UICamera
         // assigned.
-        SpawnPoint = UICamera.ScreenPointToRay(new UnityEngine.Vector3((Screen.width / 2), (Screen.height * YOffset))).GetPoint(1.72f);
+        SpawnPoint = UICamera.ScreenPointToRay(new Vector3((Screen.width / 2), (Screen.height * YOffset))).GetPoint(1.72f);
     }
 
     private void Update()
@@ -44,7 +44,7 @@ public class ICN_FgFX_Prisms : ICN_EffectFile
 
     private IEnumerator PrismsExpanding(float intensity)
     {
-        List<UnityEngine.GameObject> sprites = new List<UnityEngine.GameObject>();
+        List<GameObject> sprites = new List<GameObject>();
         GameObject newSprite = UnityEngine.Object.Instantiate(this.basePrism.gameObject) as GameObject;
         newSprite.transform.parent = this.transform;
         newSprite.transform.position = SpawnPoint;
